@@ -1,6 +1,6 @@
 /*
  * Stand-in for the game (its Verse and RimWorld namespaces), not the game: only what the mod uses,
- * with the game's answers kept plain so that the mod's postfixes have something to override.
+ * with the game's own answers kept plain.
  */
 using System;
 using System.Collections.Generic;

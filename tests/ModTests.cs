@@ -1,49 +1,35 @@
 /*
- * The mod as the game runs it: ModWallPatch's static constructor patches, then the game's checks
- * and the place worker are called as the game calls them.
+ * The mod as the game runs it: started as the example starts it, then the game's checks and the
+ * place worker are called as the game calls them.
  */
 using System.Linq;
-using System.Runtime.CompilerServices;
 using BetterCV;
 using HarmonyLib;
 using RimWorld;
 using Verse;
 using Xunit;
+using static GameStart;
 
 public class ModTests {
-    static ThingDef Def(LinkFlags? link, bool overWall = false, bool smoothed = false) {
-        var def = new ThingDef { building = new BuildingProperties { canPlaceOverWall = overWall, isSmoothed = smoothed } };
-        if (link != null) { def.graphicData = new GraphicData { linkFlags = link.Value }; }
-        def.blueprintDef = new ThingDef { entityDefToBuild = def };
-        return def;
-    }
-
-    static readonly ThingDef Wall = Def(LinkFlags.Wall), Table = Def(LinkFlags.None), Mount = Def(null, overWall: true);
-    static readonly Thing WallThing = new Thing { def = Wall };
+    static readonly ThingDef SmoothedWithoutGraphic = new ThingDef { building = new BuildingProperties { isSmoothed = true } };
 
     static ModTests() {
-        RuntimeHelpers.RunClassConstructor(typeof(ModWallPatch).TypeHandle);
-    }
-
-    static AcceptanceReport Place(Thing edifice) {
-        var map = new Map();
-        if (edifice != null) { map.edifices[new IntVec3()] = edifice; }
-        return new PlaceWorker_OnWall().AllowsPlacing(Mount, new IntVec3(), new Rot4(), map);
+        Start();
     }
 
     [Fact]
     public void StartPatchesTheThreeChecks() {
-        var patched = Harmony.GetAllPatchedMethods().Where(m => Harmony.GetPatchInfo(m).Postfixes.Any(p => p.owner == "BetterCV"));
-        Assert.Equal(new[] { "BlocksConstruction", "CanPlaceBlueprintOver", "SpawningWipes" }, patched.Select(m => m.Name).OrderBy(n => n));
+        var patched = Harmony.GetAllPatchedMethods().Select(m => m.Name).OrderBy(n => n);
+        Assert.Equal(new[] { "BlocksConstruction", "CanPlaceBlueprintOver", "SpawningWipes" }, patched);
     }
 
     [Fact]
     public void PlansOverWallSmoothedStoneAndPlannedWall() {
         Assert.True(GenConstruct.CanPlaceBlueprintOver(Mount, Wall));
-        Assert.True(GenConstruct.CanPlaceBlueprintOver(Mount, Def(LinkFlags.None, smoothed: true)));
+        Assert.True(GenConstruct.CanPlaceBlueprintOver(Mount, Stone));
         Assert.True(GenConstruct.CanPlaceBlueprintOver(Mount, Wall.blueprintDef));
         Assert.False(GenConstruct.CanPlaceBlueprintOver(Table, Wall));
-        Assert.False(GenConstruct.CanPlaceBlueprintOver(Mount, Def(null, smoothed: true)));
+        Assert.False(GenConstruct.CanPlaceBlueprintOver(Mount, SmoothedWithoutGraphic));
     }
 
     [Fact]
@@ -64,8 +50,8 @@ public class ModTests {
     [Fact]
     public void PlaceWorkerNeedsWallOrSmoothedEdifice() {
         Assert.True(Place(WallThing).Accepted);
-        Assert.True(Place(new Thing { def = Def(null, smoothed: true) }).Accepted);
-        foreach (var edifice in new[] { null, new Thing(), new Thing { def = Mount }, new Thing { def = Table } }) {
+        Assert.True(Place(new Thing { def = SmoothedWithoutGraphic }).Accepted);
+        foreach (var edifice in new[] { null, new Thing(), new Thing { def = new ThingDef() }, new Thing { def = Table } }) {
             Assert.Equal("MessagePlacementOnSupport", Place(edifice).Reason);
         }
     }
