@@ -3,7 +3,6 @@
  * place worker are called as the game calls them.
  */
 using System.Linq;
-using BetterCV;
 using HarmonyLib;
 using RimWorld;
 using Verse;
