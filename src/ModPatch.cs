@@ -8,13 +8,9 @@
  * building, and the wall is not wiped on spawn.
  */
 using System.Reflection;
-using System.Reflection.Emit;
 using HarmonyLib;
-using UnityEngine;
 using Verse;
 using RimWorld;
-using Verse.AI;
-using Verse.Noise;
 
 namespace BetterCV {
     [StaticConstructorOnStartup]

@@ -4,7 +4,6 @@
  */
 using Verse;
 using RimWorld;
-using UnityEngine;
 
 namespace BetterCV {
     public class PlaceWorker_OnWall : PlaceWorker {

@@ -7,10 +7,6 @@ using System.Collections.Generic;
 using RimWorld;
 using Verse;
 
-namespace UnityEngine { public struct Vector3 { } }
-namespace Verse.AI { public class NamespaceMarker { } }
-namespace Verse.Noise { public class NamespaceMarker { } }
-
 namespace Verse {
     public class StaticConstructorOnStartupAttribute : Attribute { }
 
