@@ -25,7 +25,7 @@ namespace BetterCV {
     public static class BlocksConstruction {
 
         [HarmonyPostfix]
-        public static void _Postfix(Thing constructible, Thing t, ref bool __result) {
+        public static void Postfix(Thing constructible, Thing t, ref bool __result) {
             ThingDef ent;
 
             // A blueprint's own def already has entityDefToBuild, so it is used directly.
@@ -51,15 +51,13 @@ namespace BetterCV {
                     __result = false;
                 }
             }            
-
-            return;
         }
     }
 
     [HarmonyPatch(typeof(GenConstruct), nameof(GenConstruct.CanPlaceBlueprintOver))]
     public static class CanPlaceBlueprintOver {
         [HarmonyPostfix]
-        public static void _Postfix(BuildableDef newDef, ThingDef oldDef, ref bool __result) {
+        public static void Postfix(BuildableDef newDef, ThingDef oldDef, ref bool __result) {
             if (!(newDef is ThingDef newThing)) { return; }
             // BuiltDefOf judges an existing blueprint or frame by what it will build, so a planned
             // wall also counts.
@@ -79,7 +77,7 @@ namespace BetterCV {
     [HarmonyPatch(typeof(GenSpawn), nameof(GenSpawn.SpawningWipes))]
     public static class SpawningWipes {
         [HarmonyPostfix]
-        public static void _Postfix(BuildableDef newEntDef, BuildableDef oldEntDef, ref bool __result) {
+        public static void Postfix(BuildableDef newEntDef, BuildableDef oldEntDef, ref bool __result) {
             if (!(newEntDef is ThingDef newThing)) { return; }
             if (!(oldEntDef is ThingDef oldThing)) { return; }
             if (oldThing.graphicData == null) { return; }
